@@ -8,7 +8,9 @@ using Xunit;
 namespace Cynofen
 {
     /// <summary>
-    /// Each test runs in a folder of its own, which is also the client-code file's folder.
+    /// Each test runs in a folder of its own, with the stand-ins' device files in it: the USB
+    /// printer and the parallel port LPT1 are plugged in, the Wintec printer, the wristband tag
+    /// and the M1 card are named but not there until a test writes them.
     /// </summary>
     public class DeviceTest : IDisposable
     {
@@ -17,8 +19,14 @@ namespace Cynofen
         public DeviceTest()
         {
             Directory.CreateDirectory(dir);
+            File.WriteAllText(path("usb"), "");
+            File.WriteAllText(path("LPT1"), "");
             Environment.CurrentDirectory = dir;
             Environment.SetEnvironmentVariable("windir", dir);
+            Environment.SetEnvironmentVariable("JSPRINTER_USB", path("usb"));
+            Environment.SetEnvironmentVariable("WINTEC_PRINTER", path("wintec"));
+            Environment.SetEnvironmentVariable("RF_TAG", path("tag"));
+            Environment.SetEnvironmentVariable("M1_CARD", path("card"));
         }
 
         protected string path(string name)
@@ -42,6 +50,22 @@ namespace Cynofen
             Process process = start(arguments);
             process.WaitForExit();
             return process.ExitCode;
+        }
+
+        /// <summary>The text of the CUPS queue's PostScript file, once its jobs are done.</summary>
+        protected static string receipt()
+        {
+            for (int i = 0; i < 100 && (!File.Exists("/tmp/receipt.ps") || output("lpstat", "-o") != ""); i++)
+            {
+                System.Threading.Thread.Sleep(200);
+            }
+            return output("ps2ascii", "/tmp/receipt.ps");
+        }
+
+        private static string output(string command, string arguments)
+        {
+            Process process = Process.Start(new ProcessStartInfo(command, arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            return process.StandardOutput.ReadToEnd();
         }
 
         public virtual void Dispose()
