@@ -5,11 +5,12 @@ using System.Windows.Forms;
 namespace Cynofen
 {
     /// <summary>
-    /// 主窗口: 版本、客户端代码和服务地址, USB打印机测试按钮。
+    /// 主窗口: 版本、客户端代码和服务地址, USB打印机测试按钮; 加载时启动本机HTTP服务, 关闭时停止。
     /// </summary>
     class Form1 : Form
     {
         private UsbPrint usbPrint = new UsbPrint();
+        private WebServer webServer = new WebServer();
         private Label label1 = new Label();
         private Button button1 = new Button();
         private Button button2 = new Button();
@@ -41,6 +42,8 @@ namespace Cynofen
                 WindowState = FormWindowState.Minimized;
                 ShowInTaskbar = false;
             }
+            Load += (sender, e) => webServer.start();
+            FormClosed += (sender, e) => webServer.stop();
         }
     }
 }

@@ -279,9 +279,8 @@ namespace Cynofen
             Int32 flag;
             sCard sCard = new sCard { };
             string RFID = readRFIDString();
-            // Only empty or null is rejected here. Any string shorter than eight characters makes
-            // Substring throw ArgumentOutOfRangeException.
-            if (RFID == ""||RFID==null )
+            // A failed read ("error_" and the native code) is rejected like an empty one.
+            if (RFID == ""||RFID==null||RFID.StartsWith("error_") )
             {
                 return "error_请先获取该手牌的RFID号码";
             }

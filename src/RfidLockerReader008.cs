@@ -337,7 +337,7 @@ namespace Cynofen
                     ok=Int32.TryParse(cardNumber,out number); 
             // Type 0 and zone 0 are used here, with the parsed number as the box ID.
             flag = BulidQrCode(0,0,number,OutQrcode);
-            if (flag != 0)
+            if (flag != 26)
             {
                 return "error";
             }

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Text;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,6 +29,7 @@ namespace Cynofen
             Environment.SetEnvironmentVariable("WINTEC_PRINTER", path("wintec"));
             Environment.SetEnvironmentVariable("RF_TAG", path("tag"));
             Environment.SetEnvironmentVariable("M1_CARD", path("card"));
+            WebServer.PORT = 18866;
         }
 
         protected string path(string name)
@@ -50,6 +53,22 @@ namespace Cynofen
             Process process = start(arguments);
             process.WaitForExit();
             return process.ExitCode;
+        }
+
+        protected static string get(string pathAndQuery)
+        {
+            try
+            {
+                return new WebClient { Encoding = Encoding.UTF8 }.DownloadString(WebServer.address() + pathAndQuery);
+            }
+            catch (WebException e)
+            {
+                if (e.Response == null)
+                {
+                    return e.Status.ToString();
+                }
+                return ((HttpWebResponse)e.Response).StatusCode + " " + new StreamReader(e.Response.GetResponseStream()).ReadToEnd();
+            }
         }
 
         /// <summary>The text of the CUPS queue's PostScript file, once its jobs are done.</summary>

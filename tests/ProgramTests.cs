@@ -13,16 +13,22 @@ namespace Cynofen
         private const string Cut = "\x1dV\0";
 
         [Fact]
-        public void StartWritesClientCodeAndLog()
+        public void StartWritesClientCodeAndLogAndServesTheWindowsAddress()
         {
+            WebServer.PORT = 8866;
             System.Diagnostics.Process program = start("show");
             try
             {
-                for (int i = 0; i < 50 && read("log.txt") == null; i++)
+                string version = null;
+                for (int i = 0; i < 50 && (version == null || version.StartsWith("ConnectFailure")); i++)
                 {
                     Thread.Sleep(200);
+                    version = get("version");
                 }
-                Assert.Matches("^[0-9a-zA-Z]{32}$", read("winsystem.dll"));
+                Assert.Equal(Program.version, version);
+                string code = read("winsystem.dll");
+                Assert.Matches("^[0-9a-zA-Z]{32}$", code);
+                Assert.Equal(WebServer.md5New(code + new FileInfo(path("winsystem.dll")).CreationTime), get("clientCode"));
                 Assert.Contains(" start", read("log.txt"));
             }
             finally
