@@ -175,8 +175,8 @@ namespace Cynofen
 			if (!createdNew)
 			{
 				// A second launch with "show" kills the process that owns the found window and
-				// then starts a full instance itself. Without "show" it exits. "dev" is only read
-				// when another instance is already running.
+				// then starts a full instance itself; without "show", or when no such window is
+				// found, it exits. "dev" is only read when another instance is already running.
 				bool showForm = false;
 				if (args.Length > 0)
 				{
@@ -199,6 +199,11 @@ namespace Cynofen
 					IntPtr pFromWindow = SingleProcess.FindWindow("WindowsForms10.Window.8.app.0.34f5582_r12_ad1", null);
 					int pid;
 					SingleProcess.GetWindowThreadProcessId(pFromWindow, out pid);
+					if (pid == 0)
+					{
+						Application.Exit();
+						return;
+					}
 					//杀死进程
 					Process temp = Process.GetProcessById(pid);
 					temp.Kill();
@@ -244,6 +249,7 @@ namespace Cynofen
 
 			form1 = new Form1(args);
 			Application.Run(form1);
+			GC.KeepAlive(instance);
 		}
 	}
 

@@ -358,9 +358,8 @@ namespace Cynofen
         /// <returns>二维码字符串</returns>
         public string clearCardReturnQRCODE(string strHand)
         {
-            // Clears the card, then builds a type-0 QR code for the given handle number. The card
-            // is already cleared before the handle is validated, so a bad handle still leaves the
-            // card cleared.
+            // Checks the handle number, clears the card, then builds a type-0 QR code for that
+            // handle. A missing or short handle leaves the card as it is.
             int flag;
             string strReturn = "";
             string strQrcode = null;
@@ -368,6 +367,12 @@ namespace Cynofen
             sCard sCard = new sCard { };
             sQRCode sQRCode = new sQRCode { };
             string strCardId = null;
+            //得到手牌实例对象
+            if (strHand == "" || strHand == null || strHand.Length < 4)
+            {
+                //发牌失败，请先填写手牌号码
+                return "error_请先填写手牌号码";
+            }
             // The shoe-locker password is read before ClearCard runs.
             string s = GetShoesPass();
             flag = ClearCard(ref sCard);
@@ -388,15 +393,8 @@ namespace Cynofen
             sType.Value1 = 0;
            
             sHandle sHandle = new sHandle { }; 
-            //得到手牌实例对象
-            if (strHand == "" || strHand == null)
-            {
-                //发牌失败，请先填写手牌号码
-                return "error_请先填写手牌号码";
-            }
             // The first four characters of the handle string become two bytes as hex pairs: "0A1F"
-            // gives 0x0A and 0x1F. Fewer than four characters makes Substring throw. Only Value1
-            // and Value2 of sHandle are set; the rest stay 0.
+            // gives 0x0A and 0x1F. Only Value1 and Value2 of sHandle are set; the rest stay 0.
             Int32 h0 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(0, 1)))) * 16;
             Int32 h1 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(1, 1))));
             Int32 h = h0 + h1;

@@ -328,8 +328,7 @@ namespace Cynofen
 
       public string qrcodeByCardNumber(string cardNumber)
         {
-            // If cardNumber does not parse, number stays 0 and box 0 is requested. The parse
-            // result is not checked.
+            // If cardNumber does not parse, the answer is "error", as for a failed build.
             int number = 0;
             Byte[] OutQrcode = new byte[55];
             Int32 flag = 0;
@@ -337,7 +336,7 @@ namespace Cynofen
                     ok=Int32.TryParse(cardNumber,out number); 
             // Type 0 and zone 0 are used here, with the parsed number as the box ID.
             flag = BulidQrCode(0,0,number,OutQrcode);
-            if (flag != 26)
+            if (!ok || flag != 26)
             {
                 return "error";
             }

@@ -217,6 +217,7 @@ namespace Cynofen
 
         public void button2_Click(object sender, EventArgs e)
         {
+            close();
             hUsb = uniOpenUsb();
             if (hUsb >= 0)
             {
@@ -231,7 +232,10 @@ namespace Cynofen
         public void button3_Click(object sender, EventArgs e)
         {
             if (hUsb >= 0)
+            {
                 uniClose(hUsb);
+                hUsb = -1;
+            }
         }
 
     }

@@ -118,7 +118,7 @@ namespace Cynofen
             ((Button)form.Controls["button3"]).PerformClick();
             Assert.Equal("USB直接打印测试\r\nbbb\r\n\r\n\r\n\r\n\r\n\r\n\r\n\r\n\r\n", read("usb"));
 
-            // With no USB printer, 打开USB shows its error message.
+            // Once closed, 打印测试 shows its error message; with no USB printer, 打开USB does.
             Environment.SetEnvironmentVariable("JSPRINTER_USB", null);
             int shown = 0;
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 300 };
@@ -135,10 +135,11 @@ namespace Cynofen
                 }
             };
             timer.Start();
+            ((Button)form.Controls["button1"]).PerformClick();
             ((Button)form.Controls["button2"]).PerformClick();
             timer.Stop();
             form.Close();
-            Assert.Equal(1, shown);
+            Assert.Equal(2, shown);
         }
     }
 }

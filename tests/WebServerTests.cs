@@ -85,7 +85,7 @@ namespace Cynofen
             File.WriteAllText(path("tag"), "A1B2C3D4 issued");
             Assert.Equal("发牌成功", get("rf003/setCard2"));
             Assert.Equal("error_请先填写手牌号码", get("rf003/clearCardReturnQRCODE?strHand="));
-            Assert.Equal("A1B2C3D4\n", read("tag"));
+            Assert.Equal("A1B2C3D4 issued\n", read("tag"));
             Assert.Equal("00A01F0000002686386176", get("rf003/clearCardReturnQRCODE?strHand=A01F"));
             Assert.Matches("^010A1F[0-9]{16}$", get("rf003/MakeQrCodeForHand?strHand=0A1F"));
             Assert.Equal("error_请先填写手牌号码", get("rf003/MakeQrCodeForHand?strHand="));
@@ -104,7 +104,7 @@ namespace Cynofen
             Assert.Equal("RFID=01AB02FF;ISSUED=1;ROOM=V801", get("rf008/qrcode").TrimEnd('\0'));
             Assert.Equal("true", get("rf008/ClearCard"));
             Assert.Equal("01AB02FF\n", read("tag"));
-            Assert.Matches("^0000000000[0-9A-F]{42}$", get("rf008/qrcodeByCardNumber?cardNumber=abc"));
+            Assert.Equal("error", get("rf008/qrcodeByCardNumber?cardNumber=abc"));
             Assert.Matches("^000000000F0F[0-9A-F]{40}$", get("rf008/qrcodeByCardNumber?cardNumber=3855"));
             Assert.StartsWith("[", get("rf008/GetPortList"));
             Assert.Equal("[\"全区（无限制）\",\"男宾\",\"女宾\",\"男VIP\",\"女VIP\",\"未知\"]", get("rf008/DoorId"));
