@@ -205,8 +205,7 @@ namespace Cynofen
 						return;
 					}
 					//杀死进程
-					Process temp = Process.GetProcessById(pid);
-					temp.Kill();
+					Process.GetProcessById(pid).Kill();
 				}
 				else
 				{

@@ -15,7 +15,6 @@ namespace Cynofen
             StatusCode = 0;
             byte[] lib_version = new byte[30];
             StatusCode = common.lib_ver(lib_version);
-            string strVersion = System.Text.Encoding.ASCII.GetString(lib_version);
             
             Int32 icdev;
             // rf_init returns a device handle above zero on success. Otherwise the error value is

@@ -220,17 +220,17 @@ namespace Cynofen
             // Maps one hex digit to its value, for example '7' to 7, 'b' to 11 and 'F' to 15. Any
             // other character maps to 0 and raises no error, so malformed input silently becomes
             // zero nibbles.
-            if (System.Convert.ToInt32(i) >= '0' && System.Convert.ToInt32(i) <= '9')
+            if (i >= '0' && i <= '9')
             {
-                return System.Convert.ToInt32(i) - '0';
+                return i - '0';
             }
-            else if (System.Convert.ToInt32(i) >= 'a' && System.Convert.ToInt32(i) <= 'f')
+            else if (i >= 'a' && i <= 'f')
             {
-                return System.Convert.ToInt32(i) - 'a' + 10;
+                return i - 'a' + 10;
             }
-            else if (System.Convert.ToInt32(i) >= 'A' && System.Convert.ToInt32(i) <= 'F')
+            else if (i >= 'A' && i <= 'F')
             {
-                return System.Convert.ToInt32(i) - 'A' + 10;
+                return i - 'A' + 10;
             }
             else
             {
@@ -286,20 +286,20 @@ namespace Cynofen
             }
             // Each pair of hex characters is rebuilt into one byte as high * 16 + low. "1A" gives
             // 1 * 16 + 10 = 26. The result is always 0..255, so Convert.ToByte cannot overflow.
-            Int32 rfid11 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(0, 1))))*16;
-            Int32 rfid12 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(1, 1))));
+            Int32 rfid11 = ChartoAscii(Convert.ToChar(RFID.Substring(0, 1)))*16;
+            Int32 rfid12 = ChartoAscii(Convert.ToChar(RFID.Substring(1, 1)));
             Int32 rfid1 = rfid11 + rfid12;
             sCard.Value1 = System.Convert.ToByte(rfid1);
-            Int32 rfid21 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(2, 1)))) * 16;
-            Int32 rfid22 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(3, 1))));
+            Int32 rfid21 = ChartoAscii(Convert.ToChar(RFID.Substring(2, 1))) * 16;
+            Int32 rfid22 = ChartoAscii(Convert.ToChar(RFID.Substring(3, 1)));
             Int32 rfid2 = rfid21 + rfid22;
             sCard.Value2 = System.Convert.ToByte(rfid2);
-            Int32 rfid31 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(4, 1)))) * 16;
-            Int32 rfid32 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(5, 1))));
+            Int32 rfid31 = ChartoAscii(Convert.ToChar(RFID.Substring(4, 1))) * 16;
+            Int32 rfid32 = ChartoAscii(Convert.ToChar(RFID.Substring(5, 1)));
             Int32 rfid3 = rfid31 + rfid32;
             sCard.Value3 = System.Convert.ToByte(rfid3);
-            Int32 rfid41 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(6, 1)))) * 16;
-            Int32 rfid42 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(7, 1))));
+            Int32 rfid41 = ChartoAscii(Convert.ToChar(RFID.Substring(6, 1))) * 16;
+            Int32 rfid42 = ChartoAscii(Convert.ToChar(RFID.Substring(7, 1)));
             Int32 rfid4 = rfid41 + rfid42;
             sCard.Value4 = System.Convert.ToByte(rfid4);
             flag = SetCard(ref sCard);
@@ -334,7 +334,7 @@ namespace Cynofen
             sCard sCard = new sCard { };
             string strReturn=null;
             // The shoe-locker password is read before the card is cleared.
-            string s = GetShoesPass();
+            GetShoesPass();
             // ClearCard fills sCard with the cleared card's ID bytes, which are then hex-encoded.
             flag = ClearCard(ref sCard);
             if (flag == 0)
@@ -344,7 +344,7 @@ namespace Cynofen
                 strReturn = strReturn + asciicode[sCard.Value3 / 16].ToString() + asciicode[sCard.Value3 % 16].ToString();
                 strReturn = strReturn + asciicode[sCard.Value4 / 16].ToString() + asciicode[sCard.Value4 % 16].ToString();
 
-                return strReturn.ToString();
+                return strReturn;
             }
             else
             {
@@ -361,9 +361,7 @@ namespace Cynofen
             // Checks the handle number, clears the card, then builds a type-0 QR code for that
             // handle. A missing or short handle leaves the card as it is.
             int flag;
-            string strReturn = "";
             string strQrcode = null;
-            sType sType = new sType { };
             sCard sCard = new sCard { };
             sQRCode sQRCode = new sQRCode { };
             string strCardId = null;
@@ -374,7 +372,7 @@ namespace Cynofen
                 return "error_请先填写手牌号码";
             }
             // The shoe-locker password is read before ClearCard runs.
-            string s = GetShoesPass();
+            GetShoesPass();
             flag = ClearCard(ref sCard);
             if (flag == 0)
             {
@@ -388,19 +386,15 @@ namespace Cynofen
             {
                 return "error_消牌出错，出错代码：" + flag.ToString();    
             }
-            // This sType value is never passed to the native library. The type actually used is
-            // the literal 0 in the MakeQrCode call.
-            sType.Value1 = 0;
-           
             sHandle sHandle = new sHandle { }; 
             // The first four characters of the handle string become two bytes as hex pairs: "0A1F"
             // gives 0x0A and 0x1F. Only Value1 and Value2 of sHandle are set; the rest stay 0.
-            Int32 h0 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(0, 1)))) * 16;
-            Int32 h1 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(1, 1))));
+            Int32 h0 = ChartoAscii(Convert.ToChar(strHand.Substring(0, 1))) * 16;
+            Int32 h1 = ChartoAscii(Convert.ToChar(strHand.Substring(1, 1)));
             Int32 h = h0 + h1;
             sHandle.Value1 = System.Convert.ToByte(h);
-            Int32 h3 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(2, 1)))) * 16;
-            Int32 h4 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(3, 1))));
+            Int32 h3 = ChartoAscii(Convert.ToChar(strHand.Substring(2, 1))) * 16;
+            Int32 h4 = ChartoAscii(Convert.ToChar(strHand.Substring(3, 1)));
             Int32 h5 = h3 + h4;
             sHandle.Value2 = System.Convert.ToByte(h5);
            
@@ -459,11 +453,8 @@ namespace Cynofen
             // Builds a type-1 QR code for the given handle without touching the card. It returns
             // the 22-character code or an "error_" string.
             int flag;
-            string strReturn = null;
             string strQrcode = null;
-            sType sType = new sType { };
             sQRCode sQRCode = new sQRCode { };
-            sType.Value1 = 0;
             sHandle sHandle = new sHandle { };
             //得到手牌实例对象
             if (strHand == "" || strHand == null)
@@ -473,12 +464,12 @@ namespace Cynofen
             }
             // Same hex-pair handle encoding as in clearCardReturnQRCODE. At least four characters
             // are required.
-            Int32 h0 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(0, 1)))) * 16;
-            Int32 h1 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(1, 1))));
+            Int32 h0 = ChartoAscii(Convert.ToChar(strHand.Substring(0, 1))) * 16;
+            Int32 h1 = ChartoAscii(Convert.ToChar(strHand.Substring(1, 1)));
             Int32 h = h0 + h1;
             sHandle.Value1 = System.Convert.ToByte(h);
-            Int32 h3 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(2, 1)))) * 16;
-            Int32 h4 = Convert.ToInt32(ChartoAscii(Convert.ToChar(strHand.Substring(3, 1))));
+            Int32 h3 = ChartoAscii(Convert.ToChar(strHand.Substring(2, 1))) * 16;
+            Int32 h4 = ChartoAscii(Convert.ToChar(strHand.Substring(3, 1)));
             Int32 h5 = h3 + h4;
             sHandle.Value2 = System.Convert.ToByte(h5);
 
@@ -534,7 +525,6 @@ namespace Cynofen
         /// </summary>
         public static string GetShoesPass()
         {
-            string strReturn = null;
             Int32 flag;
             string shoesPass = null;
             sRFID bRFID = new sRFID { };
@@ -546,8 +536,7 @@ namespace Cynofen
                 shoesPass += System.Convert.ToChar(bRFID.Value3).ToString();
                 shoesPass += System.Convert.ToChar(bRFID.Value4).ToString();
             }
-            strReturn = shoesPass;
-            return strReturn;
+            return shoesPass;
         }
         /// <summary>
         /// 4100手牌

@@ -90,17 +90,17 @@ namespace Cynofen
         public static Int32 ChartoAscii(Char i)
         {
             // Any non-hex character maps to 0: 'G' and '0' give the same value.
-            if (System.Convert.ToInt32(i) >= '0' && System.Convert.ToInt32(i) <= '9')
+            if (i >= '0' && i <= '9')
             {
-                return System.Convert.ToInt32(i) - '0';
+                return i - '0';
             }
-            else if (System.Convert.ToInt32(i) >= 'a' && System.Convert.ToInt32(i) <= 'f')
+            else if (i >= 'a' && i <= 'f')
             {
-                return System.Convert.ToInt32(i) - 'a' + 10;
+                return i - 'a' + 10;
             }
-            else if (System.Convert.ToInt32(i) >= 'A' && System.Convert.ToInt32(i) <= 'F')
+            else if (i >= 'A' && i <= 'F')
             {
-                return System.Convert.ToInt32(i) - 'A' + 10;
+                return i - 'A' + 10;
             }
             else
             {
@@ -115,8 +115,7 @@ namespace Cynofen
         {
             // Lists the serial port names known to the system. The result can be empty when no
             // ports exist.
-            string[] PortList = SerialPort.GetPortNames();
-            return PortList;
+            return SerialPort.GetPortNames();
         }
 
         /// <summary>
@@ -194,20 +193,20 @@ namespace Cynofen
             {
                 // Each hex pair becomes one byte as high * 16 + low. "AB" gives 10 * 16 + 11 =
                 // 171, always within byte range.
-                Int32 rfid11 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(0, 1)))) * 16;
-                Int32 rfid12 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(1, 1)))); 
+                Int32 rfid11 = ChartoAscii(Convert.ToChar(RFID.Substring(0, 1))) * 16;
+                Int32 rfid12 = ChartoAscii(Convert.ToChar(RFID.Substring(1, 1))); 
                 Int32 rfid1 = rfid11 + rfid12;
                 sCard.Value1 = System.Convert.ToByte(rfid1);
-                Int32 rfid21 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(2, 1)))) * 16;
-                Int32 rfid22 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(3, 1)))); 
+                Int32 rfid21 = ChartoAscii(Convert.ToChar(RFID.Substring(2, 1))) * 16;
+                Int32 rfid22 = ChartoAscii(Convert.ToChar(RFID.Substring(3, 1))); 
                 Int32 rfid2 = rfid21 + rfid22;
                 sCard.Value2 = System.Convert.ToByte(rfid2);
-                Int32 rfid31 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(4, 1)))) * 16;
-                Int32 rfid32 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(5, 1)))); 
+                Int32 rfid31 = ChartoAscii(Convert.ToChar(RFID.Substring(4, 1))) * 16;
+                Int32 rfid32 = ChartoAscii(Convert.ToChar(RFID.Substring(5, 1))); 
                 Int32 rfid3 = rfid31 + rfid32;
                 sCard.Value3 = System.Convert.ToByte(rfid3);
-                Int32 rfid41 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(6, 1)))) * 16;
-                Int32 rfid42 = Convert.ToInt32(ChartoAscii(Convert.ToChar(RFID.Substring(7, 1))));
+                Int32 rfid41 = ChartoAscii(Convert.ToChar(RFID.Substring(6, 1))) * 16;
+                Int32 rfid42 = ChartoAscii(Convert.ToChar(RFID.Substring(7, 1)));
                 Int32 rfid4 = rfid41 + rfid42;
                 sCard.Value4 = System.Convert.ToByte(rfid4);
                 flag = SetCard(ref sCard);
@@ -306,9 +305,6 @@ namespace Cynofen
         }
         public string qrcode()
         {
-            
-            // This four-byte array is never passed to the native library.
-            Byte[] QrCode = new byte[4];
             // A 55-byte buffer receives the QR record.
             Byte[] OutQrcode = new byte[55];
             Int32 flag=0;
@@ -321,8 +317,7 @@ namespace Cynofen
             {
                 // The whole 55-byte buffer is decoded with the system default code page, including
                 // any trailing zero bytes, which become '\0' characters.
-                string str =System.Text.Encoding.Default.GetString(OutQrcode);
-                return str;
+                return System.Text.Encoding.Default.GetString(OutQrcode);
                 }
             }
 
