@@ -215,7 +215,7 @@ namespace Cynofen
         /// <summary>
         /// 16位字符串的转
         /// </summary>
-        public static Int32 ChartoAscii(Char i)
+        public static Int32 HexCharToInt(Char i)
         {
             // Maps one hex digit to its value, for example '7' to 7, 'b' to 11 and 'F' to 15. Any
             // other character maps to 0 and raises no error, so malformed input silently becomes
@@ -286,20 +286,20 @@ namespace Cynofen
             }
             // Each pair of hex characters is rebuilt into one byte as high * 16 + low. "1A" gives
             // 1 * 16 + 10 = 26. The result is always 0..255, so Convert.ToByte cannot overflow.
-            Int32 rfid11 = ChartoAscii(Convert.ToChar(RFID.Substring(0, 1)))*16;
-            Int32 rfid12 = ChartoAscii(Convert.ToChar(RFID.Substring(1, 1)));
+            Int32 rfid11 = HexCharToInt(Convert.ToChar(RFID.Substring(0, 1)))*16;
+            Int32 rfid12 = HexCharToInt(Convert.ToChar(RFID.Substring(1, 1)));
             Int32 rfid1 = rfid11 + rfid12;
             sCard.Value1 = System.Convert.ToByte(rfid1);
-            Int32 rfid21 = ChartoAscii(Convert.ToChar(RFID.Substring(2, 1))) * 16;
-            Int32 rfid22 = ChartoAscii(Convert.ToChar(RFID.Substring(3, 1)));
+            Int32 rfid21 = HexCharToInt(Convert.ToChar(RFID.Substring(2, 1))) * 16;
+            Int32 rfid22 = HexCharToInt(Convert.ToChar(RFID.Substring(3, 1)));
             Int32 rfid2 = rfid21 + rfid22;
             sCard.Value2 = System.Convert.ToByte(rfid2);
-            Int32 rfid31 = ChartoAscii(Convert.ToChar(RFID.Substring(4, 1))) * 16;
-            Int32 rfid32 = ChartoAscii(Convert.ToChar(RFID.Substring(5, 1)));
+            Int32 rfid31 = HexCharToInt(Convert.ToChar(RFID.Substring(4, 1))) * 16;
+            Int32 rfid32 = HexCharToInt(Convert.ToChar(RFID.Substring(5, 1)));
             Int32 rfid3 = rfid31 + rfid32;
             sCard.Value3 = System.Convert.ToByte(rfid3);
-            Int32 rfid41 = ChartoAscii(Convert.ToChar(RFID.Substring(6, 1))) * 16;
-            Int32 rfid42 = ChartoAscii(Convert.ToChar(RFID.Substring(7, 1)));
+            Int32 rfid41 = HexCharToInt(Convert.ToChar(RFID.Substring(6, 1))) * 16;
+            Int32 rfid42 = HexCharToInt(Convert.ToChar(RFID.Substring(7, 1)));
             Int32 rfid4 = rfid41 + rfid42;
             sCard.Value4 = System.Convert.ToByte(rfid4);
             flag = SetCard(ref sCard);
@@ -389,12 +389,12 @@ namespace Cynofen
             sHandle sHandle = new sHandle { }; 
             // The first four characters of the handle string become two bytes as hex pairs: "0A1F"
             // gives 0x0A and 0x1F. Only Value1 and Value2 of sHandle are set; the rest stay 0.
-            Int32 h0 = ChartoAscii(Convert.ToChar(strHand.Substring(0, 1))) * 16;
-            Int32 h1 = ChartoAscii(Convert.ToChar(strHand.Substring(1, 1)));
+            Int32 h0 = HexCharToInt(Convert.ToChar(strHand.Substring(0, 1))) * 16;
+            Int32 h1 = HexCharToInt(Convert.ToChar(strHand.Substring(1, 1)));
             Int32 h = h0 + h1;
             sHandle.Value1 = System.Convert.ToByte(h);
-            Int32 h3 = ChartoAscii(Convert.ToChar(strHand.Substring(2, 1))) * 16;
-            Int32 h4 = ChartoAscii(Convert.ToChar(strHand.Substring(3, 1)));
+            Int32 h3 = HexCharToInt(Convert.ToChar(strHand.Substring(2, 1))) * 16;
+            Int32 h4 = HexCharToInt(Convert.ToChar(strHand.Substring(3, 1)));
             Int32 h5 = h3 + h4;
             sHandle.Value2 = System.Convert.ToByte(h5);
            
@@ -464,12 +464,12 @@ namespace Cynofen
             }
             // Same hex-pair handle encoding as in clearCardReturnQRCODE. At least four characters
             // are required.
-            Int32 h0 = ChartoAscii(Convert.ToChar(strHand.Substring(0, 1))) * 16;
-            Int32 h1 = ChartoAscii(Convert.ToChar(strHand.Substring(1, 1)));
+            Int32 h0 = HexCharToInt(Convert.ToChar(strHand.Substring(0, 1))) * 16;
+            Int32 h1 = HexCharToInt(Convert.ToChar(strHand.Substring(1, 1)));
             Int32 h = h0 + h1;
             sHandle.Value1 = System.Convert.ToByte(h);
-            Int32 h3 = ChartoAscii(Convert.ToChar(strHand.Substring(2, 1))) * 16;
-            Int32 h4 = ChartoAscii(Convert.ToChar(strHand.Substring(3, 1)));
+            Int32 h3 = HexCharToInt(Convert.ToChar(strHand.Substring(2, 1))) * 16;
+            Int32 h4 = HexCharToInt(Convert.ToChar(strHand.Substring(3, 1)));
             Int32 h5 = h3 + h4;
             sHandle.Value2 = System.Convert.ToByte(h5);
 

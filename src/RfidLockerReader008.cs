@@ -77,17 +77,17 @@ namespace Cynofen
         /// Takes four bytes of room name. setRoomName below fills exactly four.
         /// </summary>
         [DllImport(DLLFile, CallingConvention = CallingConvention.StdCall)]
-        public static extern Int32 SetVipRoom(Byte[] QrCode);
+        public static extern Int32 SetVipRoom(Byte[] VIPRoom);
         /// <summary>
         /// Fills the caller's byte array. The array must be large enough for what the native side
         /// writes.
         /// </summary>
         [DllImport(DLLFile, CallingConvention = CallingConvention.StdCall)]
-        public static extern Int32 GetVipRoom(Byte[] QrCode);
+        public static extern Int32 GetVipRoom(Byte[] VIPRoom);
         /// <summary>
         /// 16位字符串的转
         /// </summary>
-        public static Int32 ChartoAscii(Char i)
+        public static Int32 HexCharToInt(Char i)
         {
             // Any non-hex character maps to 0: 'G' and '0' give the same value.
             if (i >= '0' && i <= '9')
@@ -193,20 +193,20 @@ namespace Cynofen
             {
                 // Each hex pair becomes one byte as high * 16 + low. "AB" gives 10 * 16 + 11 =
                 // 171, always within byte range.
-                Int32 rfid11 = ChartoAscii(Convert.ToChar(RFID.Substring(0, 1))) * 16;
-                Int32 rfid12 = ChartoAscii(Convert.ToChar(RFID.Substring(1, 1))); 
+                Int32 rfid11 = HexCharToInt(Convert.ToChar(RFID.Substring(0, 1))) * 16;
+                Int32 rfid12 = HexCharToInt(Convert.ToChar(RFID.Substring(1, 1))); 
                 Int32 rfid1 = rfid11 + rfid12;
                 sCard.Value1 = System.Convert.ToByte(rfid1);
-                Int32 rfid21 = ChartoAscii(Convert.ToChar(RFID.Substring(2, 1))) * 16;
-                Int32 rfid22 = ChartoAscii(Convert.ToChar(RFID.Substring(3, 1))); 
+                Int32 rfid21 = HexCharToInt(Convert.ToChar(RFID.Substring(2, 1))) * 16;
+                Int32 rfid22 = HexCharToInt(Convert.ToChar(RFID.Substring(3, 1))); 
                 Int32 rfid2 = rfid21 + rfid22;
                 sCard.Value2 = System.Convert.ToByte(rfid2);
-                Int32 rfid31 = ChartoAscii(Convert.ToChar(RFID.Substring(4, 1))) * 16;
-                Int32 rfid32 = ChartoAscii(Convert.ToChar(RFID.Substring(5, 1))); 
+                Int32 rfid31 = HexCharToInt(Convert.ToChar(RFID.Substring(4, 1))) * 16;
+                Int32 rfid32 = HexCharToInt(Convert.ToChar(RFID.Substring(5, 1))); 
                 Int32 rfid3 = rfid31 + rfid32;
                 sCard.Value3 = System.Convert.ToByte(rfid3);
-                Int32 rfid41 = ChartoAscii(Convert.ToChar(RFID.Substring(6, 1))) * 16;
-                Int32 rfid42 = ChartoAscii(Convert.ToChar(RFID.Substring(7, 1)));
+                Int32 rfid41 = HexCharToInt(Convert.ToChar(RFID.Substring(6, 1))) * 16;
+                Int32 rfid42 = HexCharToInt(Convert.ToChar(RFID.Substring(7, 1)));
                 Int32 rfid4 = rfid41 + rfid42;
                 sCard.Value4 = System.Convert.ToByte(rfid4);
                 flag = SetCard(ref sCard);
@@ -277,7 +277,7 @@ namespace Cynofen
         /// </summary>
         public string setRoomName(string room)
         {
-            Byte[] QrCode = new byte [4];
+            Byte[] VIPRoom = new byte [4];
             Int32 flag = 0;
             // Any name that is not exactly four characters is rejected before the native call. A
             // null room throws NullReferenceException here.
@@ -288,11 +288,11 @@ namespace Cynofen
             else
             {
                 char[] chars = room.ToCharArray();
-                QrCode[0] = (Byte)chars[0];
-                QrCode[1] = (Byte)chars[1];
-                QrCode[2] = (Byte)chars[2];
-                QrCode[3] = (Byte)chars[3];
-                flag = SetVipRoom(QrCode);
+                VIPRoom[0] = (Byte)chars[0];
+                VIPRoom[1] = (Byte)chars[1];
+                VIPRoom[2] = (Byte)chars[2];
+                VIPRoom[3] = (Byte)chars[3];
+                flag = SetVipRoom(VIPRoom);
                 if (flag != 0)
                 {
                     return "error";
